@@ -62,7 +62,7 @@ namespace Plugin
                 .Enrich.WithProperty("ReleaseVersion", "0.3.4")
                 .Enrich.WithProperty("ReleaseType", "dev")
                 .WriteTo.Sentry(item => {
-                    item.Dsn = "<sentry-dsn>";
+                    item.Dsn = Environment.GetEnvironmentVariable("SENTRY_DSN") ?? "<sentry-dsn>";
                     item.SendDefaultPii = true;
                     item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
                     item.MaxBreadcrumbs = 300;
